@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Day7SDK;
-using TALNONO;
-using ivy.engine.PDE;
 
 public class CharacterChoice : MonoBehaviour
 {
@@ -80,7 +78,7 @@ public class CharacterChoice : MonoBehaviour
 
         mListView.SetFocus(mIndex);
 
-        if (Day7SDK.Singleton<Day7SDK.AdMobManager>.Instance.GetData("CharChoice"))
+        if (Day7SDK.Singleton<AdMobManager>.Instance.GetData("CharChoice"))
         {
             StartCoroutine(DecorateStart());
         }

@@ -1,14 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SA.Common.Data;
 using SA.Common.Pattern;
 using SA.Common.Models;
 using UnityEngine;
-using SA.Common.Debug;
 using UnityEngine.Events;
 using Day7SDK;
-using UnityEngine.UI;
 
 public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 {

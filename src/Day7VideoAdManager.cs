@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using Day7SDK;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Loads and shows rewarded videos, and raises Day7VideoAdFinished once per rewarded view after the

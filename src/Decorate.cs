@@ -226,6 +226,7 @@ public class Decorate : MonoBehaviour
 		{
 			MessageDispatcher.SendMessageData("character_number", itemData, 0f);
 			mCharData = Day7SDK.Singleton<GameDBDataManager>.Instance.GetCharacterData(mAssetName);
+			EventStoryCheck();
 			ListRefresh();
 		}
 	}

@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using SqlCipher4Unity3D;
 using UnityEngine;
-using ivy.engine.PDE;
 using Day7SDK;
 
 public class GameDBDataManager : Day7SDK.Singleton<GameDBDataManager>

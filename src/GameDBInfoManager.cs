@@ -4,7 +4,6 @@ using System.IO.Compression;
 using System.Collections.Generic;
 using SqlCipher4Unity3D;
 using UnityEngine;
-using ivy.engine.PDE;
 using Day7SDK;
 
 public class GameDBInfoManager : Day7SDK.Singleton<GameDBInfoManager>

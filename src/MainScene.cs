@@ -70,7 +70,7 @@ public class MainScene : BCScene {
 			}
 
 			if(Prefs.GetInt(Prefs.RESOURCE_SIZE, 0) < urls.Length)
-				ResourceDownLoad(null);
+				AddWaitLayer(mPopResource.GetComponent<BCLayer>());
 			else
 				ResourceDownLoad(null);
 		}

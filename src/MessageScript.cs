@@ -2,6 +2,7 @@ using com.ootii.Messages;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Day7SDK;
 
 public class MessageScript : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using com.ootii.Messages;
 using UnityEngine;
-using SmartLocalization;
 using Day7SDK;
 
 public class PopAlbum : BCLayer {

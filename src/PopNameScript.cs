@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.ootii.Messages;
-using SmartLocalization;
 using Day7SDK;
 
 public class PopNameScript : BCLayer

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Day7SDK;
 
 public class SoundManager : Day7SDK.Singleton<SoundManager>
 {
