@@ -50,7 +50,7 @@ public class MessageScript : MonoBehaviour
 				int count = Day7SDK.Singleton<GetXmlData>.Instance.mMesData.Count;
 				int rand = Random.Range(0, count);
 
-				if (mMessage == Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message)
+				if (mMessage == Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message.Replace("@", GetName()))
 				{
 					continueWhile = true;
 				}
@@ -78,7 +78,8 @@ public class MessageScript : MonoBehaviour
 			mCount = 0;
 		}
 		Day7SDK.Singleton<GetXmlData>.Instance.MessageInit(fileName);
-		StartCoroutine(MessageTimer());
+		StopCoroutine("MessageTimer");
+		StartCoroutine("MessageTimer");
 	}
 
 	IEnumerator MessageTimer()
