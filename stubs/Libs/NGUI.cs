@@ -8,28 +8,16 @@ public class UISprite : MonoBehaviour { public string spriteName; }
 public class UI2DSprite : MonoBehaviour
 {
 	public Sprite sprite2D;
-	public int width, height;
 
-	public void MakePixelPerfect()
-	{
-		if (sprite2D) { width = (int)sprite2D.rect.width; height = (int)sprite2D.rect.height; }
-	}
+	// Sizes the widget to its sprite: nothing to size without a renderer.
+	public void MakePixelPerfect() { }
 }
 
 public class UIButton : MonoBehaviour { public string normalSprite; }
 
 public class UIScrollView : MonoBehaviour { }
 
-public class UIGrid : MonoBehaviour
-{
-	public float cellWidth = 200;
-
-	public void Reposition()
-	{
-		for (int i = 0, n = 0; i < transform.childCount; i++)
-			if (transform.GetChild(i).gameObject.activeSelf) transform.GetChild(i).localPosition = new Vector3(n++ * cellWidth, 0, 0);
-	}
-}
+public class UIGrid : MonoBehaviour { }
 
 public class UISlider : MonoBehaviour { public float value; }
 
