@@ -120,6 +120,9 @@ public class MainScene : BCScene {
 
 	public void onDownLoadFailed() {
 		isClick = true;
+		isDown = true;
+		mbtnStart.SetActive(true);
+		mResoureAni.gameObject.SetActive(false);
 
 		AddWaitLayer(mPopResourceFail.GetComponent<BCLayer>());
 	}

@@ -85,7 +85,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            // Teardown may make singletons again (an OnDisable asking for one): destroy those too.
+            for (int pass = 0; pass < 3 && objects.Count > 0; pass++)
+                foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); held.Clear(); starts.Clear(); coroutines.Clear(); destroys.Clear(); animations.Clear(); later.Clear();
             building = frame = 0;
             time = 0;
