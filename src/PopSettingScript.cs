@@ -99,6 +99,7 @@ public class PopSettingScript : BCLayer
 				if (mBgmVolum > 0.0f)
 					mBgmVolum -= 0.1f;
 			}
+			mBgmVolum = (float)System.Math.Round(mBgmVolum, 1);
 			Prefs.SetFloat(Prefs.BGM_VOLUME, mBgmVolum);
 
 			Day7SDK.Singleton<SoundManager>.Instance.SoundVolumSetting("BGM", mBgmVolum);
@@ -125,6 +126,7 @@ public class PopSettingScript : BCLayer
 					mEffectVolum -= 0.2f;
 			}
 
+			mEffectVolum = (float)System.Math.Round(mEffectVolum, 1);
 			Prefs.SetFloat(Prefs.EFFECT_VOLUME, mEffectVolum);
 
 			Day7SDK.Singleton<SoundManager>.Instance.SoundVolumSetting("EFFECT", mEffectVolum);
