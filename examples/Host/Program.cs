@@ -1,6 +1,5 @@
 // The program's start: settings, stand-in servers, then one command a line from stdin.
 using System;
-using System.Linq;
 using UnityEngine;
 
 namespace Host

@@ -123,7 +123,6 @@ namespace Host
 		static void BuildPermission()
 		{
 			var s = Add<PermissionScene>("PermissionScene", null);
-			s.sp_img = new[] { Img("sp_img", s) };
 			Btn("btn_touch", s, s, "OnClicked");
 			Btn("sp_title", s, s, "OnClicked");
 			s.mPopup = Go("Popup", s, false);
@@ -200,12 +199,11 @@ namespace Host
 			});
 			d.mScrollView = d.mListView.gameObject.AddComponent<UIScrollView>();
 			d.mFullSceenAni = Anim(Go("FullScreen", d), "FullAni_in", "FullAni_Out");
-			d.mCatagoryGrid = Add<UIGrid>("Grid", d);
 			d.mCatagoryBtn = new GameObject[8];
 			d.mCatagoryChoice = new GameObject[8];
 			for (int i = 0; i < 8; i++)
 			{
-				var b = d.mCatagoryBtn[i] = Btn("btn_list" + i, d.mCatagoryGrid, d, "OnClickList");
+				var b = d.mCatagoryBtn[i] = Btn("btn_list" + i, d, d, "OnClickList");
 				var c = d.mCatagoryChoice[i] = Go("choice" + i, b.transform, false);
 				foreach (var o in new[] { b, c })
 				{

@@ -75,29 +75,26 @@ namespace UnityEngine
 
     public class RenderTexture : Object
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public int width { get; }
-        public int height { get; }
+        public RenderTexture(int width, int height, int depth) { }
         public static RenderTexture active { get; set; }
     }
 
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5;
+        public float orthographicSize { get; set; }
         public RenderTexture targetTexture { get; set; }
         public void Render() { }
     }
 
     public class BoxCollider : Component
     {
-        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 size { get; set; }
     }
 
     public sealed class AnimationEvent
     {
         public float time { get; set; }
         public string functionName { get; set; }
-        public string stringParameter { get; set; } = "";
     }
 
     public sealed class AnimationClip : Object
@@ -115,22 +112,19 @@ namespace UnityEngine
         double start;
         int fired;
 
-        public void AddClip(AnimationClip clip, string newName) { clips.RemoveAll(c => c.name == newName); clips.Add((newName, clip)); }
-        public bool Play() => clips.Count > 0 && Play(clips[0].name);
-        public bool Play(string animation)
+        public void AddClip(AnimationClip clip, string newName) => clips.Add((newName, clip));
+        public void Play(string animation)
         {
             var i = clips.FindIndex(c => c.name == animation);
-            if (i < 0) return false;
+            if (i < 0) return;
             playing = clips[i].clip;
             playingName = animation;
             start = Runtime.time;
             fired = 0;
             playing.events.Sort((a, b) => a.time.CompareTo(b.time));
             if (!Runtime.animations.Contains(this)) Runtime.animations.Add(this);
-            return true;
         }
-        public void Stop() { playing = null; Runtime.animations.Remove(this); }
-        public bool isPlaying => playing != null;
+        void Stop() { playing = null; Runtime.animations.Remove(this); }
         public bool IsPlaying(string name) => playing != null && playingName == name;
 
         internal void Tick()
@@ -141,7 +135,7 @@ namespace UnityEngine
             while (playing == clip && fired < clip.events.Count && clip.events[fired].time <= t)
             {
                 var e = clip.events[fired++];
-                gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
             }
             if (playing == clip && t >= clip.length) Stop();
         }

@@ -1,8 +1,7 @@
-// Stand-in for Unity's MonoBehaviour and coroutines (yield null, WaitForSeconds, WaitForEndOfFrame, Coroutine, WWW, IEnumerator).
+// Stand-in for Unity's MonoBehaviour and coroutines (yield null, WaitForSeconds, WaitForEndOfFrame, Coroutine, WWW).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -18,8 +17,6 @@ namespace UnityEngine
             return Coroutine.Start(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(string methodName) => Stop(c => c.name == methodName);
-        public void StopCoroutine(IEnumerator routine) => Stop(c => c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Stop(c => c == routine);
         public void StopAllCoroutines() => Stop(c => true);
         void Stop(Predicate<Coroutine> match)
         {
@@ -30,10 +27,9 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
+        IEnumerator routine;
         internal string name;
         internal bool done;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         readonly List<Coroutine> waiters = new List<Coroutine>();
         object wait;
         int frame;
@@ -47,8 +43,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, name = name };
-            c.stack.Push(routine);
+            var c = new Coroutine { owner = owner, routine = routine, name = name };
             Runtime.coroutines.Add(c);
             c.Step();
             return c;
@@ -72,19 +67,12 @@ namespace UnityEngine
         {
             while (!done)
             {
-                var top = stack.Peek();
                 bool more;
-                try { more = top.MoveNext(); }
+                try { more = routine.MoveNext(); }
                 catch (Exception e) { Runtime.LogException(e); Stop(); return; }
                 if (done) return;
-                if (!more)
-                {
-                    stack.Pop();
-                    if (stack.Count == 0) { Finish(); return; }
-                    continue;
-                }
-                var y = top.Current;
-                if (y is IEnumerator e2) { stack.Push(e2); continue; }
+                if (!more) { Finish(); return; }
+                var y = routine.Current;
                 if (y is Coroutine k && k.done || y is WWW w && w.isDone) continue;
                 wait = y;
                 frame = Runtime.frame;

@@ -6,10 +6,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        string _name;
         internal bool destroyed;
 
-        public virtual string name { get => _name; set => _name = value; }
+        public virtual string name { get; set; }
 
         static bool Alive(Object o) => (object)o != null && !o.destroyed;
         public static implicit operator bool(Object o) => Alive(o);
@@ -17,10 +16,8 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static Object Instantiate(Object original) => Instantiate(original as GameObject ?? throw new NotSupportedException("Instantiate " + original), null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+        public static T Instantiate<T>(T original) where T : Object => Instantiate(original as GameObject, null) as T;
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             if (original?.build == null) throw new NotSupportedException("Instantiate works on prefab handles only: " + original?.name);
@@ -29,17 +26,15 @@ namespace UnityEngine
             {
                 var go = original.build();
                 go.name = original.name + "(Clone)";
-                if (parent != null) go.transform.SetParent(parent, false);
+                if (parent != null) go.transform.SetParent(parent);
                 return go;
             }
             finally { Runtime.EndBuild(); }
         }
 
-        public static void Destroy(Object obj, float t = 0)
+        public static void Destroy(Object obj)
         {
-            if (!obj) return;
-            if (t > 0) Runtime.Later(() => Destroy(obj), t);
-            else if (!Runtime.destroys.Contains(obj)) Runtime.destroys.Add(obj);
+            if (obj && !Runtime.destroys.Contains(obj)) Runtime.destroys.Add(obj);
         }
 
         public static Object FindObjectOfType(Type type)
@@ -68,22 +63,13 @@ namespace UnityEngine
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go == null) return;
-            var root = go.transform.root;
-            root.gameObject.sd = SceneManagement.SceneManager.dontDestroy;
+            go.transform.root.gameObject.sd = SceneManagement.SceneManager.dontDestroy;
         }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var s = (ScriptableObject)Activator.CreateInstance(type, true);
-            s.name = "";
-            Runtime.Message(s, "Awake");
-            Runtime.Message(s, "OnEnable");
-            return s;
-        }
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 
     public class TextAsset : Object

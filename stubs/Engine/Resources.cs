@@ -21,16 +21,15 @@ namespace UnityEngine
             var dir = Path.GetDirectoryName(file);
             if (!Directory.Exists(dir)) return null;
             string name = Path.GetFileName(file), png = file + ".png";
-            if (File.Exists(png) && (type == null || type == typeof(Sprite) || type == typeof(Texture2D)))
+            if (File.Exists(png) && type == typeof(Sprite))
             {
-                var tex = new Texture2D(2, 2) { name = name };
+                var tex = new Texture2D(2, 2);
                 if (!tex.LoadImage(File.ReadAllBytes(png))) return null;
-                if (type == typeof(Texture2D)) return tex;
                 return new Sprite(tex, new Rect(0, 0, tex.width, tex.height)) { name = name };
             }
-            if (type != null && type != typeof(TextAsset) && type != typeof(Object)) return null;
+            if (type != null && type != typeof(TextAsset)) return null;
             foreach (var f in Directory.GetFiles(dir, name + ".*"))
-                if (Path.GetFileNameWithoutExtension(f) == name && !f.EndsWith(".meta"))
+                if (Path.GetFileNameWithoutExtension(f) == name)
                     return new TextAsset(File.ReadAllBytes(f)) { name = name };
             return null;
         }
@@ -39,7 +38,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> prefs;
-        static string loadedFrom;
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
@@ -49,14 +47,12 @@ namespace UnityEngine
         {
             get
             {
-                if (prefs != null && loadedFrom == FilePath) return prefs;
-                loadedFrom = FilePath;
+                if (prefs != null) return prefs;
                 prefs = new Dictionary<string, object>();
-                if (File.Exists(loadedFrom))
-                    foreach (var line in File.ReadAllLines(loadedFrom, Encoding.UTF8))
+                if (File.Exists(FilePath))
+                    foreach (var line in File.ReadAllLines(FilePath, Encoding.UTF8))
                     {
                         var p = line.Split('\t');
-                        if (p.Length != 3) continue;
                         string k = Unescape(p[1]), v = Unescape(p[2]);
                         prefs[k] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
                     }
@@ -83,12 +79,11 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
+        public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
+        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
 
         public static void Save()
         {
@@ -103,7 +98,7 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public enum SystemLanguage { English, Korean, Chinese, ChineseSimplified, ChineseTraditional, Japanese }
 
@@ -121,6 +116,7 @@ namespace UnityEngine
         public static string version => "1.0";
         public static string identifier => "com.example.decogirl";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        internal static bool Online => internetReachability != NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; }
         public static readonly List<string> OpenedUrls = new List<string>();
 

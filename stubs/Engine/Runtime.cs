@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: virtual game time, frames, messages by reflection, scheduled callbacks, Time, Debug, Input.
+// Stand-in for Unity's player loop: virtual game time, frames, messages by reflection, scheduled callbacks, Debug, Input.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Runtime
     {
-        public const float FrameTime = 1f / 30;
+        const float FrameTime = 1f / 30;
         public static TextWriter Out = Console.Out;
         public static bool Quit;
         public static event Action OnReset;
@@ -23,11 +23,11 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> destroys = new List<Object>();
         internal static readonly List<Animation> animations = new List<Animation>();
-        static readonly List<(double at, int frame, Action action)> later = new List<(double, int, Action)>();
+        static readonly List<(int frame, Action action)> later = new List<(int, Action)>();
 
         public static void Print(string line) => Out.WriteLine(line);
 
-        public static void Later(Action action, float delay = 0) => later.Add((time + delay, frame, action));
+        public static void Later(Action action) => later.Add((frame, action));
 
         public static void Run(float seconds)
         {
@@ -60,7 +60,7 @@ namespace UnityEngine
                         if (c is MonoBehaviour m && m.started && m.on && m) Message(m, "Update");
                 StepCoroutines(false);
                 foreach (var l in later.ToArray())
-                    if (l.frame < frame && l.at <= time + 1e-6) { later.Remove(l); Guard(l.action); }
+                    if (l.frame < frame) { later.Remove(l); Guard(l.action); }
                 foreach (var a in animations.ToArray()) a.Tick();
                 inEndOfFrame = true;
                 StepCoroutines(true);
@@ -199,14 +199,14 @@ namespace UnityEngine
 
         internal static object Message(Object target, string name, params object[] args)
         {
-            if (!(target is MonoBehaviour || target is ScriptableObject)) return null;
+            if (!(target is MonoBehaviour)) return null;
             var m = Method(target.GetType(), name, args.Length);
             object r = null;
             if (m != null) Guard(() => r = m.Invoke(target, args));
             return r;
         }
 
-        internal static bool Deliver(MonoBehaviour target, string name, object value)
+        internal static void Deliver(MonoBehaviour target, string name, object value)
         {
             var type = target.GetType();
             if (!receivers.TryGetValue((type, name), out var list))
@@ -220,9 +220,7 @@ namespace UnityEngine
             }
             var one = list.Find(x => x.GetParameters().Length == 1 && value != null && x.GetParameters()[0].ParameterType.IsInstanceOfType(value));
             var m = one ?? list.Find(x => x.GetParameters().Length == 0);
-            if (m == null) return false;
-            Guard(() => m.Invoke(target, m == one ? new[] { value } : null));
-            return true;
+            if (m != null) Guard(() => m.Invoke(target, m == one ? new[] { value } : null));
         }
 
         internal static void Guard(Action a)
@@ -244,26 +242,18 @@ namespace UnityEngine
         }
     }
 
-    public static class Time
-    {
-        public static float time => (float)Runtime.time;
-        public static float deltaTime => Runtime.FrameTime;
-    }
-
     public static class Debug
     {
         public static void Log(object message) => Runtime.Print("[log] " + message);
-        public static void LogWarning(object message) => Runtime.Print("[warning] " + message);
         public static void LogError(object message) => Runtime.Print("[error] " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
         internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool multiTouchEnabled { get; set; }
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static void Press(KeyCode key) => pressed.Add(key);
     }

@@ -18,10 +18,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData d) { this.d = d; }
         public string name => d?.name;
         public bool isLoaded => d != null && d.loaded;
-        public static bool operator ==(Scene a, Scene b) => a.d == b.d;
-        public static bool operator !=(Scene a, Scene b) => a.d != b.d;
-        public override bool Equals(object o) => o is Scene s && s.d == d;
-        public override int GetHashCode() => d?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
@@ -60,7 +56,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static void UnloadScene(string name) => UnloadSceneAsync(name);
         public static void UnloadSceneAsync(string name)
         {
             var s = loaded.FindLast(x => x.name == name);

@@ -36,20 +36,13 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            string path = null;
             if (url.StartsWith("jar:file://"))
             {
-                var i = url.IndexOf("!/");
-                path = i < 0 ? url.Substring(11) : Path.Combine(url.Substring(11, i - 11), url.Substring(i + 2));
-            }
-            else if (url.StartsWith("file://")) path = url.Substring(7);
-            if (path != null)
-            {
-                try { body = File.ReadAllBytes(path); }
+                try { body = File.ReadAllBytes(url.Substring(11).Replace("!/", "/")); }
                 catch (Exception e) { error = e.Message; }
                 Done();
             }
-            else if (Application.internetReachability == NetworkReachability.NotReachable) { error = "offline"; Done(); }
+            else if (!Application.Online) { error = "offline"; Done(); }
             else
             {
                 made = Runtime.frame;

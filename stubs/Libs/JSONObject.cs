@@ -1,6 +1,5 @@
 // Stand-in for the JSONObject library: a read-only view of parsed JSON over System.Text.Json.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text.Json;
 
 public class JSONObject
@@ -30,14 +29,7 @@ public class JSONObject
 
 	public string str { get { return e.ValueKind == JsonValueKind.String ? e.GetString() : null; } }
 
-	public float n
-	{
-		get
-		{
-			if (e.ValueKind == JsonValueKind.Number) return (float)e.GetDouble();
-			return str != null && float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0;
-		}
-	}
+	public float n { get { return e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : 0; } }
 
 	public List<JSONObject> list
 	{

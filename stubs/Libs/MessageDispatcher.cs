@@ -8,13 +8,11 @@ namespace com.ootii.Messages
 
 	public interface IMessage
 	{
-		string Type { get; }
 		object Data { get; }
 	}
 
 	class Message : IMessage
 	{
-		public string Type { get; set; }
 		public object Data { get; set; }
 	}
 
@@ -35,13 +33,13 @@ namespace com.ootii.Messages
 			if (listeners.TryGetValue(type, out List<MessageHandler> list)) list.Remove(handler);
 		}
 
-		public static void SendMessage(string type, float delay = 0) { SendMessageData(type, null, delay); }
+		public static void SendMessage(string type, float delay) { SendMessageData(type, null, delay); }
 
 		// Delivered at once whatever the delay (the game only sends with 0).
 		public static void SendMessageData(string type, object data, float delay = 0)
 		{
 			if (!listeners.TryGetValue(type, out List<MessageHandler> list)) return;
-			var message = new Message { Type = type, Data = data };
+			var message = new Message { Data = data };
 			foreach (MessageHandler handler in list.ToArray()) handler(message);
 		}
 	}

@@ -21,18 +21,18 @@ public class UIGrid : MonoBehaviour { }
 
 public class UISlider : MonoBehaviour { public float value; }
 
-public class AnimatedAlpha : MonoBehaviour { public float alpha = 1; }
+public class AnimatedAlpha : MonoBehaviour { public float alpha; }
 
 public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
-	public string functionName = "OnClick";
+	public string functionName;
 
 	// A disabled UIButton on the same object takes no taps, as NGUI's button does.
 	void OnClick()
 	{
 		UIButton button = GetComponent<UIButton>();
-		if (!enabled || (button != null && !button.enabled)) return;
-		(target ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		if (button != null && !button.enabled) return;
+		target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using Microsoft.Data.Sqlite;
 
 namespace SQLite.Attribute
@@ -63,8 +62,7 @@ namespace SqlCipher4Unity3D
 
 		static PropertyInfo Key(Type t)
 		{
-			return Columns(t).FirstOrDefault(p => p.IsDefined(typeof(SQLite.Attribute.PrimaryKeyAttribute)))
-				?? throw new NotSupportedException(t.Name + " has no primary key");
+			return Columns(t).First(p => p.IsDefined(typeof(SQLite.Attribute.PrimaryKeyAttribute)));
 		}
 
 		static string Quote(string name) { return "\"" + name.Replace("\"", "\"\"") + "\""; }
@@ -80,7 +78,6 @@ namespace SqlCipher4Unity3D
 
 		public List<T> ExecuteQuery<T>() where T : new() { return ExecuteDeferredQuery<T>().ToList(); }
 
-		// Each column fills the public settable property of the same name (any case), converted to its type.
 		public IEnumerable<T> ExecuteDeferredQuery<T>() where T : new()
 		{
 			using (SqliteCommand cmd = Make())
@@ -105,21 +102,12 @@ namespace SqlCipher4Unity3D
 			using (SqliteCommand cmd = Make()) return cmd.ExecuteNonQuery();
 		}
 
-		// Each ? outside quotes becomes the named parameter @pN of the N-th argument.
 		SqliteCommand Make()
 		{
-			var text = new StringBuilder();
-			char quote = '\0';
-			int n = 0;
-			foreach (char c in sql)
-			{
-				if (quote != '\0') { if (c == quote) quote = '\0'; }
-				else if (c == '\'' || c == '"') quote = c;
-				else if (c == '?') { text.Append("@p").Append(n++); continue; }
-				text.Append(c);
-			}
+			string[] parts = sql.Split('?');
 			SqliteCommand cmd = conn.Db.CreateCommand();
-			cmd.CommandText = text.ToString();
+			cmd.CommandText = parts[0];
+			for (int i = 1; i < parts.Length; i++) cmd.CommandText += "@p" + (i - 1) + parts[i];
 			for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i] ?? DBNull.Value);
 			return cmd;
 		}

@@ -81,8 +81,7 @@ public sealed class StandInServers : IDisposable
             Parse(uri.Query.TrimStart('?'), args);
             Parse(body, args);
             byte[] reply = Route(uri.Host, uri.AbsolutePath, args);
-            string h = $"HTTP/1.1 {(reply == null ? "404 Not Found" : "200 OK")}\r\nContent-Type: application/{(uri.Host.StartsWith("assetbundle") ? "octet-stream" : "json")}\r\n"
-                + $"Content-Length: {reply?.Length ?? 0}\r\nConnection: close\r\n\r\n";
+            string h = $"HTTP/1.1 {(reply == null ? "404 Not Found" : "200 OK")}\r\nContent-Length: {reply?.Length ?? 0}\r\nConnection: close\r\n\r\n";
             await s.WriteAsync(Encoding.ASCII.GetBytes(h));
             await s.WriteAsync(reply ?? []);
             await s.FlushAsync();

@@ -38,7 +38,6 @@ namespace SA.Common.Models
     {
         public Result(bool succeeded, string message) { IsSucceeded = succeeded; Message = message; }
         public bool IsSucceeded { get; }
-        public bool IsFailed => !IsSucceeded;
         public string Message { get; }
     }
 }
@@ -70,15 +69,13 @@ public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnec
         };
     }
 
-    internal static bool Online => Application.internetReachability != NetworkReachability.NotReachable;
-
     public void Connect()
     {
         if (State == GPConnectionState.STATE_CONNECTED || State == GPConnectionState.STATE_CONNECTING) return;
         State = GPConnectionState.STATE_CONNECTING;
         Runtime.Later(() =>
         {
-            bool ok = Online;
+            bool ok = Application.Online;
             State = ok ? GPConnectionState.STATE_CONNECTED : GPConnectionState.STATE_DISCONNECTED;
             Runtime.Print(ok ? "[google] signed in" : "[google] sign-in failed: offline");
             if (ok) ActionPlayerConnected?.Invoke();
@@ -133,7 +130,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
         };
     }
 
-    static string NotReady => GooglePlayConnection.State != GPConnectionState.STATE_CONNECTED ? "not signed in" : GooglePlayConnection.Online ? null : "offline";
+    static string NotReady => GooglePlayConnection.State != GPConnectionState.STATE_CONNECTED ? "not signed in" : Application.Online ? null : "offline";
 
     public void LoadAvailableSavedGames()
     {
@@ -228,7 +225,7 @@ public class AndroidInAppPurchaseManager
     {
         Runtime.Later(() =>
         {
-            connected = GooglePlayConnection.Online;
+            connected = Application.Online;
             Runtime.Print(connected ? "[billing] store connected" : "[billing] store setup failed: offline");
             ActionBillingSetupFinished?.Invoke(new BillingResult(connected, null));
         });
@@ -265,21 +262,19 @@ public class AndroidInAppPurchaseManager
     }
 }
 
-public enum InstagramPostResult { Success, UserCancelled, NoMediaFound }
+public enum InstagramPostResult { Success, NoMediaFound }
 
 public class AndroidInstagramManager : SA.Common.Pattern.Singleton<AndroidInstagramManager>
 {
-    public static InstagramPostResult? LastResult;
     public static event Action<InstagramPostResult> OnPostingCompleteAction;
 
-    static AndroidInstagramManager() { Runtime.OnReset += () => { LastResult = null; OnPostingCompleteAction = null; }; }
+    static AndroidInstagramManager() { Runtime.OnReset += () => OnPostingCompleteAction = null; }
 
     public void Share(Texture2D image, string message)
     {
         InstagramPostResult result = image != null ? InstagramPostResult.Success : InstagramPostResult.NoMediaFound;
         Runtime.Later(() =>
         {
-            LastResult = result;
             Runtime.Print(result == InstagramPostResult.Success ? "[instagram] posted " + message : "[instagram] failed: " + result);
             OnPostingCompleteAction?.Invoke(result);
         });

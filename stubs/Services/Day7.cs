@@ -6,13 +6,13 @@ using UnityEngine;
 public class Day7ADLib
 {
     public enum Brand { _ALSAVIO }
-    public enum Orientation { Portrait, Landscape }
+    public enum Orientation { Portrait }
 
     public static Day7ADLib Instance { get; private set; } = new Day7ADLib();
     public static event Action<bool> InitAdComplete;
     public static string StoreVersion;
     public bool isDown;
-    public bool MainIconShowing { get; private set; }
+    bool icon;
 
     static Day7ADLib() { Runtime.OnReset += () => { Instance = new Day7ADLib(); InitAdComplete = null; StoreVersion = null; }; }
 
@@ -20,7 +20,7 @@ public class Day7ADLib
     {
         Runtime.Later(() =>
         {
-            bool online = Application.internetReachability != NetworkReachability.NotReachable;
+            bool online = Application.Online;
             Runtime.Print(online ? "[ads] ready (" + language + ")" : "[ads] start failed: offline");
             InitAdComplete?.Invoke(online);
         });
@@ -36,8 +36,8 @@ public class Day7ADLib
 
     void Icon(bool show)
     {
-        if (MainIconShowing != show) Runtime.Print(show ? "[ads] main icon shown" : "[ads] main icon hidden");
-        MainIconShowing = show;
+        if (icon != show) Runtime.Print(show ? "[ads] main icon shown" : "[ads] main icon hidden");
+        icon = show;
     }
 
     public void ShowADEnd() => Runtime.Print("[ads] end ad shown");
@@ -53,7 +53,6 @@ namespace Day7AdPlugin
 
         public static void requestPermission()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(Grant, "granted");
             Runtime.Print("[permission] granted");
         }

@@ -13,7 +13,7 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition { Bottom }
 
-    public class Reward : EventArgs { public string Type; public double Amount; }
+    public class Reward : EventArgs { }
 
     public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
 
@@ -29,7 +29,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (Application.internetReachability != NetworkReachability.NotReachable) Runtime.Later(() => Set(() => loaded = true));
+            if (Application.Online) Runtime.Later(() => Set(() => loaded = true));
         }
 
         public void Show() => Set(() => visible = true);
@@ -58,7 +58,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (Application.internetReachability == NetworkReachability.NotReachable) return;
+            if (!Application.Online) return;
             Runtime.Later(() =>
             {
                 if (destroyed) return;
@@ -88,17 +88,16 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
-        public static int RewardedCount;
         bool loaded;
         public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdStarted, OnAdClosed, OnAdLeavingApplication;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
 
-        static RewardBasedVideoAd() { Runtime.OnReset += () => { Instance = new RewardBasedVideoAd(); RewardedCount = 0; }; }
+        static RewardBasedVideoAd() { Runtime.OnReset += () => Instance = new RewardBasedVideoAd(); }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            bool online = Application.internetReachability != NetworkReachability.NotReachable;
+            bool online = Application.Online;
             Runtime.Later(() =>
             {
                 loaded = online;
@@ -120,9 +119,8 @@ namespace GoogleMobileAds.Api
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
                 Runtime.Later(() =>
                 {
-                    RewardedCount++;
                     Runtime.Print("[ads] video rewarded");
-                    OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                    OnAdRewarded?.Invoke(this, new Reward());
                     Runtime.Later(() =>
                     {
                         Runtime.Print("[ads] video closed");

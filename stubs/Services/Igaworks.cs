@@ -19,15 +19,14 @@ namespace IgaworksUnityAOS
         public static class Common
         {
             public static string UserId;
-            public static bool InSession;
 
-            static Common() { Runtime.OnReset += () => { UserId = null; InSession = false; }; }
+            static Common() { Runtime.OnReset += () => UserId = null; }
 
             public static void startApplication() => Runtime.Print("[offerwall] started");
 
-            public static void startSession() => InSession = true;
+            public static void startSession() { }
 
-            public static void endSession() => InSession = false;
+            public static void endSession() { }
 
             public static void setUserId(string userId) => UserId = userId;
         }

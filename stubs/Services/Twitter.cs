@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace TwitterKit.Unity
 {
-    public class TwitterSession { public long id; public string userName; public string authToken; }
+    public class TwitterSession { public long id; public string userName; }
 
     public class ApiError
     {
@@ -26,13 +26,11 @@ namespace TwitterKit.Unity
 
         public static void Init() => ready = true;
 
-        static bool Online => Application.internetReachability != NetworkReachability.NotReachable;
-
         public static void LogIn(Action<TwitterSession> success, Action<ApiError> failure)
         {
             Runtime.Later(() =>
             {
-                string error = !ready ? "not initialized" : Online ? null : "offline";
+                string error = !ready ? "not initialized" : Application.Online ? null : "offline";
                 if (error != null)
                 {
                     Runtime.Print("[twitter] login failed: " + error);
@@ -40,7 +38,7 @@ namespace TwitterKit.Unity
                     return;
                 }
                 long id = System.Random.Shared.NextInt64(1, long.MaxValue);
-                Session = new TwitterSession { id = id, userName = "user" + id % 100000, authToken = Guid.NewGuid().ToString("N") };
+                Session = new TwitterSession { id = id, userName = "user" + id % 100000 };
                 Runtime.Print("[twitter] logged in as " + Session.userName);
                 success(Session);
             });
@@ -50,18 +48,17 @@ namespace TwitterKit.Unity
             Action<string> success, Action<ApiError> failure, Action cancel)
         {
             byte[] image = Png(imageBase64);
-            string tweet = hashtags == null || hashtags.Length == 0 ? text : text + " #" + string.Join(" #", hashtags);
             Runtime.Later(() =>
             {
-                string error = session == null || session != Session ? "not logged in" : image == null ? "bad image" : Online ? null : "offline";
+                string error = session == null || session != Session ? "not logged in" : image == null ? "bad image" : Application.Online ? null : "offline";
                 if (error != null)
                 {
                     Runtime.Print("[twitter] post failed: " + error);
                     failure(new ApiError { code = image == null ? 324 : 89, message = error });
                     return;
                 }
-                Posts.Add((tweet, image));
-                Runtime.Print("[twitter] posted " + tweet + (image.Length > 0 ? " (image)" : ""));
+                Posts.Add((text, image));
+                Runtime.Print("[twitter] posted " + text + (image.Length > 0 ? " (image)" : ""));
                 success(Posts.Count.ToString());
             });
         }
