@@ -8,6 +8,7 @@ public class DressingTests : GameTest
 {
 	internal static string Img(string name) => Find(name)?.GetComponent<UI2DSprite>().sprite2D?.name;
 	internal static bool Shown(string item, string part) => Find(item).transform.Find(part).gameObject.activeSelf;
+	static string Icon(string item) => Find(item).transform.Find("spIcon").GetComponent<UI2DSprite>().sprite2D?.name;
 	internal static string Tab(int i) => Find("btn_list" + i)?.transform.Find("Label_name").GetComponent<UILabel>().text;
 	static bool Talking => Find("btn_x").GetComponent<UIButton>().enabled;
 	static int Gauges(string kind) => Enumerable.Range(0, 5).Count(i => Find(kind + i));
@@ -43,6 +44,7 @@ public class DressingTests : GameTest
 		Assert.True(Playing("FullAni_Out"));
 		Do("click item0");
 		Assert.Equal(("3_hair_2", "3_hair_2", true), (Outfit("University", "Hair"), Img("spHair"), Shown("item0", "spCheck")));
+		Assert.Equal("3_hair_2", Icon("item0"));
 		Assert.True(Shown("item2", "spLock"));
 		Do("click item2");
 		Assert.Contains("[ads] video shown", Printed);
@@ -52,6 +54,7 @@ public class DressingTests : GameTest
 		Do("click item2", "click btn_list5", "click item1");
 		Assert.Equal("3_hair_3", Outfit("University", "Hair"));
 		Assert.Equal(("bg_2", "bg_2", true, false), (Img("spBG"), Prefs.GetString("BG_University", null), Shown("item1", "spCheck"), Shown("item0", "spCheck")));
+		Assert.Equal("bg_2", Icon("item1"));
 		Do("click btn_talk");
 		Assert.Equal((false, "btn_p3_off"), (Prefs.GetBool(Prefs.MES_ON_OFF, true), Find("spMes").GetComponent<UISprite>().spriteName));
 		Do("click btn_talk");
