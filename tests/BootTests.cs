@@ -101,7 +101,9 @@ public class BootTests : GameTest
 		Assert.Null(Find("PopName"));
 		Do("click btn_iden");
 		Assert.Null(Find("PopResourceFail"));
-		Assert.NotNull(Find("btn_start"));
+		Assert.Equal(-1, Prefs.GetInt(Prefs.RESOURCE_SIZE, -1));
+		Do("click btn_start");
+		Assert.NotNull(Find("PopResource"));
 	}
 
 	[Fact]

@@ -55,7 +55,7 @@ namespace UnityEngine
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
         public void Dispose() => pending.Remove(this);
 
-        void Done() { isDone = true; progress = 1; }
+        void Done() { isDone = true; if (error == null) progress = 1; }
 
         static async Task<(byte[], string)> Send(string url, WWWForm form)
         {
@@ -94,8 +94,8 @@ namespace UnityEngine
             foreach (var w in pending.ToArray())
             {
                 if (!w.task.IsCompleted || w.made >= Runtime.frame) continue;
-                if (w.stage++ == 0) { w.progress = 0.5f; continue; }
                 (w.body, w.error) = w.task.Result;
+                if (w.error == null && w.stage++ == 0) { w.progress = 1; continue; }
                 w.Done();
                 pending.Remove(w);
             }
