@@ -14,8 +14,6 @@ public class BootTests : GameTest
 		Do("wait 3", "click btn_touch", "click btn_start", "wait 0.2");
 	}
 
-	static bool Playing(string obj, string clip) => Find(obj).GetComponent<Animation>().IsPlaying(clip);
-
 	[Fact]
 	public void BootPlaysLogoThenPermission()
 	{

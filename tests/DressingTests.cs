@@ -12,7 +12,6 @@ public class DressingTests : GameTest
 	internal static string Tab(int i) => Find("btn_list" + i)?.transform.Find("Label_name").GetComponent<UILabel>().text;
 	static bool Talking => Find("btn_x").GetComponent<UIButton>().enabled;
 	static int Gauges(string kind) => Enumerable.Range(0, 5).Count(i => Find(kind + i));
-	static bool Playing(string clip) => Find("FullScreen").GetComponent<Animation>().IsPlaying(clip);
 
 	[Fact]
 	public void CardShowsCharacterAndStartsDressing()
@@ -38,10 +37,10 @@ public class DressingTests : GameTest
 	{
 		ToDressing("card2");
 		Do("click btn_FullScreen");
-		Assert.True(Playing("FullAni_in"));
+		Assert.True(Playing("FullScreen", "FullAni_in"));
 		Assert.False(Talking);
 		Do("wait 1", "click btn_fullSceenX");
-		Assert.True(Playing("FullAni_Out"));
+		Assert.True(Playing("FullScreen", "FullAni_Out"));
 		Do("click item0");
 		Assert.Equal(("3_hair_2", "3_hair_2", true), (Outfit("University", "Hair"), Img("spHair"), Shown("item0", "spCheck")));
 		Assert.Equal("3_hair_2", Icon("item0"));

@@ -58,6 +58,8 @@ public abstract class GameTest : IDisposable
 
 	protected static string Label(string name) => Find(name)?.GetComponent<UILabel>().text;
 
+	protected static bool Playing(string obj, string clip) => Find(obj).GetComponent<Animation>().IsPlaying(clip);
+
 	protected static bool Loaded(string scene) => UnityEngine.SceneManagement.SceneManager.GetSceneByName(scene).isLoaded;
 
 	// A column of the saved outfit in GameData.db.
