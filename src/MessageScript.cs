@@ -50,7 +50,7 @@ public class MessageScript : MonoBehaviour
 				int count = Day7SDK.Singleton<GetXmlData>.Instance.mMesData.Count;
 				int rand = Random.Range(0, count);
 
-				if (mMessage == Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message.Replace("@", GetName()))
+				if (count > 1 && mMessage == Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message.Replace("@", GetName()))
 				{
 					continueWhile = true;
 				}

@@ -155,6 +155,12 @@ public class DressingTests : GameTest
 		Do("click btn_change");
 		Assert.NotEqual(line, Label("Label_Mes"));
 		Assert.Contains("Mina Park", Label("Label_Mes"));
+		line = Label("Label_Mes");
+		var lines = Day7SDK.Singleton<GetXmlData>.Instance.mMesData;
+		lines.RemoveAll(m => m.Message.Replace("@", "Mina Park").Replace("\\n", "\n") != line);
+		Assert.Single(lines);
+		Do("click btn_change");
+		Assert.Equal(line, Label("Label_Mes"));
 		Do("click btn_x");
 		Assert.False(Talking);
 		Do("click btn_back", "wait 1", "click btn_decorateStart", "wait 20");
