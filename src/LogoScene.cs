@@ -15,6 +15,10 @@ public class LogoScene : BCScene {
 		Day7ADLib.InitAdComplete += initAdComplete;
 	}
 
+	void OnDisable() {
+		Day7ADLib.InitAdComplete -= initAdComplete;
+	}
+
 	IEnumerator Start () {
 		switch(Application.systemLanguage) {
 			case SystemLanguage.ChineseTraditional:
@@ -53,8 +57,8 @@ public class LogoScene : BCScene {
 	void initAdComplete(bool flag){
 		if(flag)
 		{
-			float lastVersion = float.Parse(Application.version);
-			float newVersion = float.Parse(Day7ADLib.Instance.getAppVersion());
+			System.Version lastVersion = new System.Version(Application.version);
+			System.Version newVersion = new System.Version(Day7ADLib.Instance.getAppVersion());
 
 			if(newVersion > lastVersion){
 				type = 0;

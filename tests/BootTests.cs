@@ -39,6 +39,9 @@ public class BootTests : GameTest
 		Assert.Equal(new[] { "http://bit.ly/2vvsQ1Y" }, Application.OpenedUrls);
 		Assert.True(Loaded("LogoScene"));
 		Assert.False(Loaded("PermissionScene") || Runtime.Quit);
+		Start(storeVersion: "1.0.1");
+		Do("wait 3");
+		Assert.Equal("A new version is out. Please update.", Label("Label_mes"));
 	}
 
 	[Fact]
