@@ -116,7 +116,7 @@ public class CouponID : Singleton<CouponID>
                 if(getUserIDRetry < retryTime)
                 {
                     getUserIDRetry++;
-                    StartCoroutine(getUserID_process());
+                    StartCoroutine(getUserID_process(SuccessCallback));
                 }
                 else
                 {

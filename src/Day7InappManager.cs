@@ -174,7 +174,7 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 					continue;
 				}
 
-                JSONObject jsonFirst = json["Item"][0];
+                JSONObject jsonFirst = json["Item"] != null && json["Item"].Count > 0 ? json["Item"][0] : null;
 
 				// A missing or empty msgcode reads as "0", which counts as a failed attempt and
 				// does not throw.
@@ -242,7 +242,7 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 					continue;
 				}
 
-				var jsonFirst = json["Item"][0];
+				var jsonFirst = json["Item"] != null && json["Item"].Count > 0 ? json["Item"][0] : null;
 
 				int msgCode = int.Parse(GetJsonField(json, "msgcode"));
 
@@ -281,10 +281,10 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 	string GetJsonField(JSONObject json, string field)
 	{
 		string retVal = string.Empty;
-		if(json == null || json["Item"] == null)
+		if(json == null || json["Item"] == null || json["Item"].Count == 0)
 		{
 			Debug.LogError("Faild Format Json:" + field);
-			return string.Empty;
+			return "0";
 		}
         var item = json["Item"][0];
 
@@ -420,13 +420,18 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 		}
 	}
 
+	private int consumeRetry;
+
 	private void OnProductConsumed(BillingResult result)
 	{
-		if(!result.IsSuccess) 
+		if(!result.IsSuccess && consumeRetry < 3) 
 		{
-			// A failed consume is requested again at once for the same SKU, each time it fails.
+			// A failed consume is requested again at once for the same SKU, up to three times in a row.
+			consumeRetry++;
 			AndroidInAppPurchaseManager.Client.Consume(result.Purchase.SKU);
 		}
+		else
+			consumeRetry = 0;
 	}
 
 	private void  OnBillingConnected(BillingResult result) 

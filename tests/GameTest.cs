@@ -11,7 +11,7 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-	static readonly StandInServers Servers;
+	protected static readonly StandInServers Servers;
 	protected readonly string Save = Directory.CreateTempSubdirectory("game").FullName;
 	readonly StringWriter output = new StringWriter();
 

@@ -127,8 +127,23 @@ public class SdkTests : GameTest
 			Do("wait 3");
 			Assert.Empty(granted);
 			Assert.Empty(history);
+			AndroidInAppPurchaseManager.Client.Consume("gold_100");
+			Do("wait 1");
+			Assert.Equal(4, Count(Printed, "[billing] consume gold_100: not owned"));
+			// Replies without "Item" count as failed attempts; the store connects after the third.
+			Application.identifier = "com.example.other";
+			Start();
+			Do("wait 5");
+			Assert.Contains("[billing] 0 products", Printed);
+			Day7InappManager.Instance.StartCoroutine(Day7InappManager.Instance.GetPurchasesList());
+			Do("wait 5");
+			Assert.Equal(6, Count(Printed, "msgCode : 0"));
 		}
-		finally { Day7InappManager.PurchaseSucceedEvent -= grant; }
+		finally
+		{
+			Day7InappManager.PurchaseSucceedEvent -= grant;
+			Application.identifier = "com.example.decogirl";
+		}
 	}
 
 	[Fact]
@@ -152,12 +167,22 @@ public class SdkTests : GameTest
 		Assert.Contains("통신이 실패 하였습니다.", Printed);
 		Assert.False(PlayerPrefs.HasKey("CouponUserIDKey"));
 		coupons.UserID = id;
-		foreach (string code in new[] { "GOLD1000", "ITEMBOX", "GOLD1000" })
+		foreach (string code in new[] { "GOLD1000", "GOLD1000" })
 		{
 			sample.checkCoupon(code);
 			Do("wait 2");
 		}
 		Assert.Contains("골드 지급 : 1000", Printed);
+		// Without a user id the check waits for one; its first request fails, the retry's id goes on to the check.
+		Start();
+		Do("wait 1");
+		coupons = Day7SDK.Singleton<CouponID>.Instance;
+		coupons.DeleteUserID();
+		Proxy("http://127.0.0.1:1");
+		Day7SDK.Singleton<CouponManager>.Instance.CouponCheck("ITEMBOX");
+		Proxy("http://127.0.0.1:" + Servers.Port);
+		Do("wait 3");
+		Assert.NotEqual(id, coupons.UserID);
 		Assert.Contains("아이템 지급 : 100024", Printed);
 		Assert.Equal(2, Count(Printed, "confirmCoupon. Y"));
 		Assert.Contains("coupon already used\n(AUC)", Printed);

@@ -114,7 +114,7 @@ namespace UnityEngine
         public static string dataPath { get; set; } = AppContext.BaseDirectory;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string version => "1.0";
-        public static string identifier => "com.example.decogirl";
+        public static string identifier { get; set; } = "com.example.decogirl";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         internal static bool Online => internetReachability != NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; }

@@ -118,7 +118,7 @@ public sealed class StandInServers : IDisposable
             var file = Path.Combine(AppContext.BaseDirectory, "Bundles", Path.GetFileName(Uri.UnescapeDataString(path[17..])));
             return File.Exists(file) ? File.ReadAllBytes(file) : null;
         }
-        var json = host == "coupon.example" ? Coupon(path, args) : host == "billing.example" ? Billing(path) : null;
+        var json = host == "coupon.example" ? Coupon(path, args) : host == "billing.example" ? Billing(path, args) : null;
         return json == null ? null : Encoding.UTF8.GetBytes(json);
     }
 
@@ -157,7 +157,9 @@ public sealed class StandInServers : IDisposable
         }
     }
 
-    static string Billing(string path) => path switch
+    // A package it does not serve gets a reply without "Item".
+    static string Billing(string path, Dictionary<string, string> a) =>
+        a.GetValueOrDefault("packageName", "com.example.decogirl") != "com.example.decogirl" ? "{\"error\":\"unknown package\"}" : path switch
     {
         "/ProductList" => "{\"Item\":[{\"msgcode\":\"10000\",\"productlist\":[" + Products + "]}]}",
         "/UserBillLogList" => "{\"Item\":[{\"msgcode\":\"10000\",\"billLogList\":[]}]}",
