@@ -80,6 +80,7 @@ public class AdMobManager : Day7SDK.Singleton<AdMobManager>
     {
         if (interstitialAd.IsLoaded() == false)
         {
+            interstitialAd.Destroy();
             RequestInterstitialAd();
             return;
         }

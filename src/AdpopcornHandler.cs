@@ -78,10 +78,10 @@ public class AdpopcornHandler : MonoBehaviour {
 		int point = int.Parse(str);
 
 		if(rewardkey.Equals(oldRewardKey)) { return; }
-	    oldRewardKey = rewardkey;
 
 	   if( point > 0 && Day7OfferwallAds.Instance.GivePointForUser(point))
 		{
+		    oldRewardKey = rewardkey;
 			Day7OfferwallAds.Instance.SendRetention ("Adpopcorn");
 			IgaworksUnityAOS.IgaworksUnityPluginAOS.Adpopcorn.didGiveRewardItem(cv, rewardkey);
 		}

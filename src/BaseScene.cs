@@ -35,6 +35,8 @@ public class BaseScene : BCScene {
 
 	void OnDisable() {
 		MessageDispatcher.RemoveListener("tost_mes", TostMessage);
+		BCSceneManager.Instance.SceneChageStart -= SceneChageStart;
+		BCSceneManager.Instance.SceneChageEnd -= SceneChageEnd;
 	}
 
 	IEnumerator Init() {
