@@ -56,11 +56,11 @@ public class CharacterChoice : MonoBehaviour
 
     IEnumerator Start()
     {
-        string AppName = Day7SDK.Prefs.GetString(Day7SDK.Prefs.CHARACTER_NUM, Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[0].Key);
+        string AppName = Prefs.GetString(Prefs.CHARACTER_NUM, GetXmlData.Instance.mCharacterListData[0].Key);
 
-        for (int i = 0; i < Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData.Count; i++)
+        for (int i = 0; i < GetXmlData.Instance.mCharacterListData.Count; i++)
         {
-            if (AppName == Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[i].Key)
+            if (AppName == GetXmlData.Instance.mCharacterListData[i].Key)
             {
                 mIndex = i;
             }
@@ -78,7 +78,7 @@ public class CharacterChoice : MonoBehaviour
 
         mListView.SetFocus(mIndex);
 
-        if (Day7SDK.Singleton<AdMobManager>.Instance.GetData("CharChoice"))
+        if (AdMobManager.Instance.GetData("CharChoice"))
         {
             StartCoroutine(DecorateStart());
         }
@@ -92,11 +92,11 @@ public class CharacterChoice : MonoBehaviour
 
         if (BaseScene.LANGUAGE_TYPE == "EN")
         {
-            sName = string.Format("{0} {1}", Day7SDK.Prefs.GetString(Day7SDK.Prefs.FIRST_NAME, string.Empty), Day7SDK.Prefs.GetString(Day7SDK.Prefs.SECOND_NAME, string.Empty));
+            sName = string.Format("{0} {1}", Prefs.GetString(Prefs.FIRST_NAME, string.Empty), Prefs.GetString(Prefs.SECOND_NAME, string.Empty));
         }
         else
         {
-            sName = string.Format("{0}{1}", Day7SDK.Prefs.GetString(Day7SDK.Prefs.FIRST_NAME, string.Empty), Day7SDK.Prefs.GetString(Day7SDK.Prefs.SECOND_NAME, string.Empty));
+            sName = string.Format("{0}{1}", Prefs.GetString(Prefs.FIRST_NAME, string.Empty), Prefs.GetString(Prefs.SECOND_NAME, string.Empty));
         }
         
         Label_Name.text = sName;
@@ -106,7 +106,7 @@ public class CharacterChoice : MonoBehaviour
     {
         PreChiceCard card = go.GetComponent<PreChiceCard>();
 
-        string cardName = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[index].ImageNameCard;
+        string cardName = GetXmlData.Instance.mCharacterListData[index].ImageNameCard;
 
         card.CardSetting(index, cardName);
 
@@ -122,7 +122,7 @@ public class CharacterChoice : MonoBehaviour
 
     public int OnGetItemCount()
     {
-        return Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData.Count;
+        return GetXmlData.Instance.mCharacterListData.Count;
     }
 
     public void OnCardChoice(com.ootii.Messages.IMessage rMessage)
@@ -157,7 +157,7 @@ public class CharacterChoice : MonoBehaviour
 
         mClick = false;
 
-        string key = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Key;
+        string key = GetXmlData.Instance.mCharacterListData[mIndex].Key;
 
         if (BaseScene.LANGUAGE_TYPE == "KR")
         {
@@ -169,13 +169,13 @@ public class CharacterChoice : MonoBehaviour
         }
 
 
-        if (Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Open == "true")
+        if (GetXmlData.Instance.mCharacterListData[mIndex].Open == "true")
         {
             string bundle = string.Format("{0}.assetBundle", key);
             mBannerName = string.Format("{0}_Banner", key);
 
-            mBanner1.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject(bundle, mBannerName, typeof(Sprite)) as Sprite;
-            mBannerTitle1.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject(bundle, mBannerNameTitle, typeof(Sprite)) as Sprite;
+            mBanner1.sprite2D = AssetBundleManager.Instance.getObject(bundle, mBannerName, typeof(Sprite)) as Sprite;
+            mBannerTitle1.sprite2D = AssetBundleManager.Instance.getObject(bundle, mBannerNameTitle, typeof(Sprite)) as Sprite;
         }
         else
         {
@@ -187,12 +187,12 @@ public class CharacterChoice : MonoBehaviour
 
 
 
-        Label_Age.text = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Age;
-        Label_Ex.text = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Explanation;
-        mUrl = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].UrlAOS;
+        Label_Age.text = GetXmlData.Instance.mCharacterListData[mIndex].Age;
+        Label_Ex.text = GetXmlData.Instance.mCharacterListData[mIndex].Explanation;
+        mUrl = GetXmlData.Instance.mCharacterListData[mIndex].UrlAOS;
         Label_btn.text = Localization.Get("Text_1_7", true);
 
-        if (Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Open.Equals("true"))
+        if (GetXmlData.Instance.mCharacterListData[mIndex].Open.Equals("true"))
         {
             btn_GameURL1.SetActive(true);
             btn_GameURL2.SetActive(true);
@@ -204,14 +204,14 @@ public class CharacterChoice : MonoBehaviour
         }
 
 
-        Day7SDK.Prefs.SetString(Day7SDK.Prefs.CHARACTER_NUM, Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Key);
+        Prefs.SetString(Prefs.CHARACTER_NUM, GetXmlData.Instance.mCharacterListData[mIndex].Key);
 
         StartCoroutine(CharacterInit());
     }
 
     IEnumerator CharacterInit()
     {
-        GetXmlData.CharacterData characterData = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex];
+        GetXmlData.CharacterData characterData = GetXmlData.Instance.mCharacterListData[mIndex];
 
         if (mCharacterObj.ContainsKey(strName))
         {
@@ -219,9 +219,9 @@ public class CharacterChoice : MonoBehaviour
             mCharacterObj.Remove(strName);
         }
 
-        string bg = Day7SDK.Prefs.GetString(string.Format("BG_{0}", characterData.Key), "bg_1");
+        string bg = Prefs.GetString(string.Format("BG_{0}", characterData.Key), "bg_1");
 
-        spBG.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject("BG.assetBundle", bg, typeof(Sprite)) as Sprite;
+        spBG.sprite2D = AssetBundleManager.Instance.getObject("BG.assetBundle", bg, typeof(Sprite)) as Sprite;
 
         yield return new WaitForSeconds(0.1f);
 
@@ -262,7 +262,7 @@ public class CharacterChoice : MonoBehaviour
         }
         else if(_button.name.Equals("btn_GameURL"))
         {
-            if (Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Open == "true")
+            if (GetXmlData.Instance.mCharacterListData[mIndex].Open == "true")
             {
                 Application.OpenURL(mUrl);    
             }                    
@@ -275,20 +275,20 @@ public class CharacterChoice : MonoBehaviour
             StartCoroutine(DecorateStart());
         }
 
-        Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+        SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
     }
 
     IEnumerator DecorateStart()
     {
         mDecorateStart = false;
 
-        if (Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Open == "true")
+        if (GetXmlData.Instance.mCharacterListData[mIndex].Open == "true")
         {
-            string key = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].Key;
+            string key = GetXmlData.Instance.mCharacterListData[mIndex].Key;
             string bundle = string.Format("{0}.assetBundle", key);
 
-            mBanner2.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject(bundle, mBannerName, typeof(Sprite)) as Sprite;
-            mBannerTitle2.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject(bundle, mBannerNameTitle, typeof(Sprite)) as Sprite;
+            mBanner2.sprite2D = AssetBundleManager.Instance.getObject(bundle, mBannerName, typeof(Sprite)) as Sprite;
+            mBannerTitle2.sprite2D = AssetBundleManager.Instance.getObject(bundle, mBannerNameTitle, typeof(Sprite)) as Sprite;
         }
         else
         {
@@ -299,7 +299,7 @@ public class CharacterChoice : MonoBehaviour
         mBannerTitle2.MakePixelPerfect();
 
 
-        Prefs.SetString(Prefs.URL_LINK, Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex].UrlAOS);
+        Prefs.SetString(Prefs.URL_LINK, GetXmlData.Instance.mCharacterListData[mIndex].UrlAOS);
 
         yield return new WaitForSeconds(0.1f);
 
@@ -307,22 +307,22 @@ public class CharacterChoice : MonoBehaviour
 
         yield return new WaitForSeconds(0.6f);
 
-        Day7SDK.Singleton<AdMobManager>.Instance.MiddleAd();
+        AdMobManager.Instance.MiddleAd();
     }
 
     public void CatagorySetting()
     {
         mDecorateStart = true;
 
-        mDecorate.CatagoryList(mPreCharacter, Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex]);
+        mDecorate.CatagoryList(mPreCharacter, GetXmlData.Instance.mCharacterListData[mIndex]);
     }
 
     public void BgBack()
     {
-        GetXmlData.CharacterData characterData = Day7SDK.Singleton<GetXmlData>.Instance.mCharacterListData[mIndex];
+        GetXmlData.CharacterData characterData = GetXmlData.Instance.mCharacterListData[mIndex];
 
-        string bg = Day7SDK.Prefs.GetString(string.Format("BG_{0}", characterData.Key), "bg_1");
+        string bg = Prefs.GetString(string.Format("BG_{0}", characterData.Key), "bg_1");
 
-        spBG_back.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject("BG.assetBundle", bg, typeof(Sprite)) as Sprite;
+        spBG_back.sprite2D = AssetBundleManager.Instance.getObject("BG.assetBundle", bg, typeof(Sprite)) as Sprite;
     }
 }

@@ -38,7 +38,7 @@ public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 		Debug.Log("Login");
 		if (GooglePlayConnection.State != GPConnectionState.STATE_CONNECTED)
 		{
-			SA.Common.Pattern.Singleton<GooglePlayConnection>.Instance.Connect();
+			GooglePlayConnection.Instance.Connect();
 		}
 		else
 		{
@@ -50,7 +50,7 @@ public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 		Debug.Log("Logout");
 		if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED)
 		{
-			SA.Common.Pattern.Singleton<GooglePlayConnection>.Instance.Disconnect();
+			GooglePlayConnection.Instance.Disconnect();
 		}
 		else
 		{
@@ -78,7 +78,7 @@ public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 		if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED)
 		{
 			GooglePlaySavedGamesManager.ActionAvailableGameSavesLoaded += ActionAvailableGameSavesLoaded;
-			SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.LoadAvailableSavedGames();
+			GooglePlaySavedGamesManager.Instance.LoadAvailableSavedGames();
 		}
 		else
 		{
@@ -148,9 +148,9 @@ public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 		GooglePlaySavedGamesManager.ActionAvailableGameSavesLoaded -= ActionAvailableGameSavesLoaded;
 
 		if (res.IsSucceeded) {
-			if(SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves.Count > 0) {
-				GP_SnapshotMeta meta = SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves[0];
-				SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName(meta.Title);
+			if(GooglePlaySavedGamesManager.Instance.AvailableGameSaves.Count > 0) {
+				GP_SnapshotMeta meta = GooglePlaySavedGamesManager.Instance.AvailableGameSaves[0];
+				GooglePlaySavedGamesManager.Instance.LoadSpanshotByName(meta.Title);
 			} else {
 				ActionGameLoadEmpty();
 			}
@@ -182,6 +182,6 @@ public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 		long currentTime = DateTime.Now.Ticks;
 
 		GooglePlaySavedGamesManager.ActionGameSaveResult += ActionGameSaveResult;
-		SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(DATA_NAME, dateTime, TextureIcon, saveData, currentTime);
+		GooglePlaySavedGamesManager.Instance.CreateNewSnapshot(DATA_NAME, dateTime, TextureIcon, saveData, currentTime);
 	}
 }

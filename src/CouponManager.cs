@@ -29,9 +29,9 @@ public class CouponManager : SA.Common.Pattern.Singleton<CouponManager>
     {
         string escapeCode = WWW.EscapeURL(code);
 
-        if (Day7SDK.Singleton<CouponID>.Instance.packageName != string.Empty)
+        if (CouponID.Instance.packageName != string.Empty)
         {
-            if (Day7SDK.Singleton<CouponID>.Instance.UserID != string.Empty)
+            if (CouponID.Instance.UserID != string.Empty)
             {
                 Instance.CouponCheckSuccess = false;
                 Instance.CouponCheckJson = null;
@@ -42,7 +42,7 @@ public class CouponManager : SA.Common.Pattern.Singleton<CouponManager>
             }
             else
             {
-                Day7SDK.Singleton<CouponID>.Instance.getUserID(() => CouponCheck(code));
+                CouponID.Instance.getUserID(() => CouponCheck(code));
             }
         }
         else
@@ -53,8 +53,8 @@ public class CouponManager : SA.Common.Pattern.Singleton<CouponManager>
 
     IEnumerator CouponCheck_process(string code) // code: 쿠폰입력코드 출력
     {
-        string userId = Day7SDK.Singleton<CouponID>.Instance.UserID;
-        string packageName = Day7SDK.Singleton<CouponID>.Instance.packageName;
+        string userId = CouponID.Instance.UserID;
+        string packageName = CouponID.Instance.packageName;
 
         string url = string.Format("http://coupon.example/becomeCoupon/couponUs/excuteChkCoupon.ctv?userId={0}&packageNm={1}&couponNum={2}", userId, packageName, code);
         try
@@ -147,8 +147,8 @@ public class CouponManager : SA.Common.Pattern.Singleton<CouponManager>
 
     IEnumerator useCoupon_process(string code, CouponServerData rewardData)
     {
-        string userId = Day7SDK.Singleton<CouponID>.Instance.UserID;
-        string packageName = Day7SDK.Singleton<CouponID>.Instance.packageName;
+        string userId = CouponID.Instance.UserID;
+        string packageName = CouponID.Instance.packageName;
         
         string url = string.Format("http://coupon.example/becomeCoupon/couponUs/excuteUseCoupon.ctv?userId={0}&packageNm={1}&couponNum={2}&certFlag=Y", userId, packageName, code);
         try
@@ -244,8 +244,8 @@ public class CouponManager : SA.Common.Pattern.Singleton<CouponManager>
 
     IEnumerator confirmCoupon_process(string code)
     {
-        string userId = Day7SDK.Singleton<CouponID>.Instance.UserID;
-        string packageName = Day7SDK.Singleton<CouponID>.Instance.packageName;
+        string userId = CouponID.Instance.UserID;
+        string packageName = CouponID.Instance.packageName;
 
         string url = string.Format("http://coupon.example/becomeCoupon/couponUs/excuteUseCouponConf.ctv?userId={0}&packageNm={1}&couponNum={2}", userId, packageName, code);
         try

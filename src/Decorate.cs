@@ -40,7 +40,7 @@ public class Decorate : MonoBehaviour
 	#region 기본함수영역
 	private void OnEnable()
 	{
-		Day7SDK.Singleton<Day7VideoAdManager>.Instance.Day7VideoAdFinished += new Action(OnVideoSuccess);
+		Day7VideoAdManager.Instance.Day7VideoAdFinished += new Action(OnVideoSuccess);
 
 		MessageDispatcher.AddListener("Item_number", OnItemChoice, true);
 		MessageDispatcher.AddListener("BGnumber", OnBGChoice, true);
@@ -49,7 +49,7 @@ public class Decorate : MonoBehaviour
 
 	private void OnDisable()
 	{
-		Day7SDK.Singleton<Day7VideoAdManager>.Instance.Day7VideoAdFinished -= new Action(OnVideoSuccess);
+		Day7VideoAdManager.Instance.Day7VideoAdFinished -= new Action(OnVideoSuccess);
 
 		MessageDispatcher.RemoveListener("Item_number", OnItemChoice);
 		MessageDispatcher.RemoveListener("BGnumber", OnBGChoice);
@@ -118,7 +118,7 @@ public class Decorate : MonoBehaviour
 			BCSceneManager.Instance.Action(BCSceneManager.ACTION.ACTION_PUSH, "SaveScene", null);
 		}
 
-		Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+		SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
 	}
 
 	public void OnClickList(GameObject _button)
@@ -136,7 +136,7 @@ public class Decorate : MonoBehaviour
 		else
 			ListSetting(mAssetName);
 
-		Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+		SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
 	}
 
 	/// <summary>
@@ -195,9 +195,9 @@ public class Decorate : MonoBehaviour
 			}
 		}
 
-		Day7SDK.Singleton<AssetBundleManager>.Instance.mSpriteImg = new Dictionary<string, Sprite>();
+		AssetBundleManager.Instance.mSpriteImg = new Dictionary<string, Sprite>();
 		mAssetName = _characterData.Key;
-		mCharData = Day7SDK.Singleton<GameDBDataManager>.Instance.GetCharacterData(mAssetName);
+		mCharData = GameDBDataManager.Instance.GetCharacterData(mAssetName);
 		mPreCharacter.MessageInit(mAssetName);
 		ListSetting(mAssetName);
 	}
@@ -205,7 +205,7 @@ public class Decorate : MonoBehaviour
 	public void ListSetting(string assetName)
 	{
 		mCatagoryChoice[mCatagoryNum].SetActive(true);
-		arItemData = Day7SDK.Singleton<GameDBInfoManager>.Instance.GetItemData(assetName, mCatagory[mCatagoryNum]);
+		arItemData = GameDBInfoManager.Instance.GetItemData(assetName, mCatagory[mCatagoryNum]);
 		mListView.Reset();
 	}
 
@@ -220,12 +220,12 @@ public class Decorate : MonoBehaviour
 		if (itemData.Video == "1" && Prefs.GetBool(itemData.ImageName, true) && !BaseScene.TEST)
 		{
 			mVideoSaveName = itemData.ImageName;
-			Day7SDK.Singleton<Day7VideoAdManager>.Instance.ShowVideoAd();
+			Day7VideoAdManager.Instance.ShowVideoAd();
 		}
 		else
 		{
 			MessageDispatcher.SendMessageData("character_number", itemData, 0f);
-			mCharData = Day7SDK.Singleton<GameDBDataManager>.Instance.GetCharacterData(mAssetName);
+			mCharData = GameDBDataManager.Instance.GetCharacterData(mAssetName);
 			EventStoryCheck();
 			ListRefresh();
 		}
@@ -238,11 +238,11 @@ public class Decorate : MonoBehaviour
 		if (itemData.Video == "1" && Prefs.GetBool(itemData.ImageName, true) && !BaseScene.TEST)
 		{
 			mVideoSaveName = itemData.ImageName;
-			Day7SDK.Singleton<Day7VideoAdManager>.Instance.ShowVideoAd();
+			Day7VideoAdManager.Instance.ShowVideoAd();
 		}
 		else
 		{
-			spBG.sprite2D = Day7SDK.Singleton<AssetBundleManager>.Instance.getObject(
+			spBG.sprite2D = AssetBundleManager.Instance.getObject(
 			"BG.assetBundle", itemData.ImageName, typeof(Sprite)
 			) as Sprite;
 
@@ -334,7 +334,7 @@ public class Decorate : MonoBehaviour
 				break;
 		}
 
-		mCharData = Day7SDK.Singleton<GameDBDataManager>.Instance.GetCharacterData(mAssetName);
+		mCharData = GameDBDataManager.Instance.GetCharacterData(mAssetName);
 		ListRefresh();
 	}
 	#endregion

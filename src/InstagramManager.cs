@@ -17,7 +17,7 @@ public class InstagramManager : Singleton<InstagramManager>
         // this handler once.
         AndroidInstagramManager.OnPostingCompleteAction += OnPostingComplete;
 
-        SA.Common.Pattern.Singleton<AndroidInstagramManager>.Instance.Share(tex, message);
+        AndroidInstagramManager.Instance.Share(tex, message);
     }
 
     private void OnPostingComplete(InstagramPostResult result)

@@ -47,10 +47,10 @@ public class MessageScript : MonoBehaviour
 			bool continueWhile = false;
 			do
 			{
-				int count = Day7SDK.Singleton<GetXmlData>.Instance.mMesData.Count;
+				int count = GetXmlData.Instance.mMesData.Count;
 				int rand = Random.Range(0, count);
 
-				if (count > 1 && mMessage == Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message.Replace("@", GetName()))
+				if (count > 1 && mMessage == GetXmlData.Instance.mMesData[rand].Message.Replace("@", GetName()))
 				{
 					continueWhile = true;
 				}
@@ -58,7 +58,7 @@ public class MessageScript : MonoBehaviour
 				{
 					continueWhile = false;
 					mMesCloseCount = 0;
-					mMessage = Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message.Replace("@", GetName());
+					mMessage = GetXmlData.Instance.mMesData[rand].Message.Replace("@", GetName());
 					Label_Mes.text = mMessage.Replace("\\n", "\n");
 				}
 			} while (continueWhile);
@@ -77,7 +77,7 @@ public class MessageScript : MonoBehaviour
 		{
 			mCount = 0;
 		}
-		Day7SDK.Singleton<GetXmlData>.Instance.MessageInit(fileName);
+		GetXmlData.Instance.MessageInit(fileName);
 		StopCoroutine("MessageTimer");
 		StartCoroutine("MessageTimer");
 	}
@@ -90,9 +90,9 @@ public class MessageScript : MonoBehaviour
 			{
 				mCount = 0;
 				mMesCloseCount = 0;
-				int count = Day7SDK.Singleton<GetXmlData>.Instance.mMesData.Count;
+				int count = GetXmlData.Instance.mMesData.Count;
 				int rand = Random.Range(0, count);
-				mMessage = Day7SDK.Singleton<GetXmlData>.Instance.mMesData[rand].Message.Replace("@", GetName());
+				mMessage = GetXmlData.Instance.mMesData[rand].Message.Replace("@", GetName());
 				Label_Mes.text = mMessage.Replace("\\n", "\n");
 				btn_x.enabled = true;
 				btn_change.enabled = true;

@@ -47,7 +47,7 @@ public class PopAlbum : BCLayer {
         {
             MessageDispatcher.SendMessageData("album_popup", mType, 0f);
         }
-        Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+        SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
         EndLayer();
     }
 }

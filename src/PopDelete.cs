@@ -24,7 +24,7 @@ public class PopDelete : BCLayer
         {
             MessageDispatcher.SendMessage("style_delete", 0f);
         }
-        Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+        SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
         EndLayer();
     }
 }

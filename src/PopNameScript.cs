@@ -51,7 +51,7 @@ public class PopNameScript : BCLayer
 
         Day7ADLib.Instance.HideADMainIcon();
         BCSceneManager.Instance.Action(BCSceneManager.ACTION.ACTION_REPLACE, "GameScene", null);
-        Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+        SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
         EndLayer();
 	}
 }

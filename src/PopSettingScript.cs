@@ -80,7 +80,7 @@ public class PopSettingScript : BCLayer
 			SoundVloum(1, "Up");
 		}
 
-		Day7SDK.Singleton<SoundManager>.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
+		SoundManager.Instance.SoundPlay(SoundManager.SOUND_TYPE.effect, "Se_Button");
 	}
 
 	public void SoundVloum(int type, string UpDown)
@@ -102,7 +102,7 @@ public class PopSettingScript : BCLayer
 			mBgmVolum = (float)System.Math.Round(mBgmVolum, 1);
 			Prefs.SetFloat(Prefs.BGM_VOLUME, mBgmVolum);
 
-			Day7SDK.Singleton<SoundManager>.Instance.SoundVolumSetting("BGM", mBgmVolum);
+			SoundManager.Instance.SoundVolumSetting("BGM", mBgmVolum);
 			int num = (int)(mBgmVolum * 10);
 			for (int i = 0; i < mBgm_Gauge.Length; i++)
 			{
@@ -129,7 +129,7 @@ public class PopSettingScript : BCLayer
 			mEffectVolum = (float)System.Math.Round(mEffectVolum, 1);
 			Prefs.SetFloat(Prefs.EFFECT_VOLUME, mEffectVolum);
 
-			Day7SDK.Singleton<SoundManager>.Instance.SoundVolumSetting("EFFECT", mEffectVolum);
+			SoundManager.Instance.SoundVolumSetting("EFFECT", mEffectVolum);
 			int num = (int)((mEffectVolum / 2) * 10);
 			for (int i = 0; i < mEffect_Gauge.Length; i++)
 			{

@@ -1,20 +1,19 @@
 using UnityEngine;
-using SA.Common.Pattern;
 
 public class RewardSample : MonoBehaviour
 {
 	void OnEnable()
 	{
-		Singleton<CouponManager>.Instance.OnReward += this.getReward;
-		Singleton<CouponManager>.Instance.OnFailed += Onfailed;
+		CouponManager.Instance.OnReward += this.getReward;
+		CouponManager.Instance.OnFailed += Onfailed;
 	}
 
 	void OnDisable()
 	{
-		if(Singleton<CouponManager>.Instance != null)
+		if(CouponManager.Instance != null)
 		{
-			Singleton<CouponManager>.Instance.OnReward -= this.getReward;
-			Singleton<CouponManager>.Instance.OnFailed -= Onfailed;
+			CouponManager.Instance.OnReward -= this.getReward;
+			CouponManager.Instance.OnFailed -= Onfailed;
 		}
 	}
 
@@ -22,13 +21,13 @@ public class RewardSample : MonoBehaviour
 	{
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 		{
-			if (Day7SDK.Singleton<CouponID>.Instance.UserID == string.Empty)
+			if (CouponID.Instance.UserID == string.Empty)
 			{
 				Debug.Log("통신이 실패 하였습니다. 잠시 후 다시 시도해 주세요.");
 			}
 			else
 			{
-				Singleton<CouponManager>.Instance.CouponCheck(code);
+				CouponManager.Instance.CouponCheck(code);
 			}
 		}
 		else

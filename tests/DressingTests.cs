@@ -156,7 +156,7 @@ public class DressingTests : GameTest
 		Assert.NotEqual(line, Label("Label_Mes"));
 		Assert.Contains("Mina Park", Label("Label_Mes"));
 		line = Label("Label_Mes");
-		var lines = Day7SDK.Singleton<GetXmlData>.Instance.mMesData;
+		var lines = GetXmlData.Instance.mMesData;
 		lines.RemoveAll(m => m.Message.Replace("@", "Mina Park").Replace("\\n", "\n") != line);
 		Assert.Single(lines);
 		Do("click btn_change");

@@ -157,7 +157,7 @@ public class SdkTests : GameTest
 		Assert.Contains("네트워크 환경이 원활하지 않습니다.", Printed);
 		Start();
 		Do("wait 1");
-		var coupons = Day7SDK.Singleton<CouponID>.Instance;
+		var coupons = CouponID.Instance;
 		string id = coupons.UserID;
 		Assert.NotEmpty(id);
 		coupons.DeleteUserID();
@@ -176,10 +176,10 @@ public class SdkTests : GameTest
 		// Without a user id the check waits for one; its first request fails, the retry's id goes on to the check.
 		Start();
 		Do("wait 1");
-		coupons = Day7SDK.Singleton<CouponID>.Instance;
+		coupons = CouponID.Instance;
 		coupons.DeleteUserID();
 		Proxy("http://127.0.0.1:1");
-		Day7SDK.Singleton<CouponManager>.Instance.CouponCheck("ITEMBOX");
+		CouponManager.Instance.CouponCheck("ITEMBOX");
 		Proxy("http://127.0.0.1:" + Servers.Port);
 		Do("wait 3");
 		Assert.NotEqual(id, coupons.UserID);
