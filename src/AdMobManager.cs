@@ -32,11 +32,7 @@ public class AdMobManager : Day7SDK.Singleton<AdMobManager>
     public void RequestBannerAd()
     {
 
-        string adUnitId = string.Empty;
-        adUnitId = android_banner_id;
-
-        int standardWidth = UnityEngine.Screen.width;                //기준 넓이
-        int standardHeight = UnityEngine.Screen.height;              //기준 높이
+        string adUnitId = android_banner_id;
 
         bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
         
@@ -50,8 +46,7 @@ public class AdMobManager : Day7SDK.Singleton<AdMobManager>
     //출력형 광고 설정 부분
     void RequestInterstitialAd()
     { 
-        string adUnitId = string.Empty;
-        adUnitId = android_interstitial_id;
+        string adUnitId = android_interstitial_id;
 
         interstitialAd = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();

@@ -74,8 +74,7 @@ public class AdpopcornHandler : MonoBehaviour {
 	{
 		#if UNITY_EDITOR
 		#elif UNITY_IPHONE || UNITY_ANDROID
-		string str = quantity;
-		int point = int.Parse(str);
+		int point = int.Parse(quantity);
 
 		if(rewardkey.Equals(oldRewardKey)) { return; }
 

@@ -121,7 +121,7 @@ public class CloudSaveManager : Day7SDK.Singleton<CloudSaveManager>
 	void OnConnectionResult(GooglePlayConnectionResult result)
 	{
 		ActionLogin(result.IsSuccess);
-		Debug.Log(("ConnectionResul:  " + result.code.ToString()));
+		Debug.Log("ConnectionResul:  " + result.code.ToString());
 	}
 
 	void ActionGameSaveResult(GP_SpanshotLoadResult result)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Xml.Serialization;
@@ -40,7 +39,7 @@ public class Decorate : MonoBehaviour
 	#region 기본함수영역
 	private void OnEnable()
 	{
-		Day7VideoAdManager.Instance.Day7VideoAdFinished += new Action(OnVideoSuccess);
+		Day7VideoAdManager.Instance.Day7VideoAdFinished += OnVideoSuccess;
 
 		MessageDispatcher.AddListener("Item_number", OnItemChoice, true);
 		MessageDispatcher.AddListener("BGnumber", OnBGChoice, true);
@@ -49,7 +48,7 @@ public class Decorate : MonoBehaviour
 
 	private void OnDisable()
 	{
-		Day7VideoAdManager.Instance.Day7VideoAdFinished -= new Action(OnVideoSuccess);
+		Day7VideoAdManager.Instance.Day7VideoAdFinished -= OnVideoSuccess;
 
 		MessageDispatcher.RemoveListener("Item_number", OnItemChoice);
 		MessageDispatcher.RemoveListener("BGnumber", OnBGChoice);
@@ -66,7 +65,7 @@ public class Decorate : MonoBehaviour
 		if (Prefs.GetBool(Prefs.MES_ON_OFF, true))
 		{
 			spMes.spriteName = "btn_p3_on";
-			BtnMes.normalSprite = "btn_p3_on"; ;
+			BtnMes.normalSprite = "btn_p3_on";
 		}
 		else
 		{
@@ -176,14 +175,14 @@ public class Decorate : MonoBehaviour
 				mCatagoryBtn[i].SetActive(true);
 				int num = int.Parse(mCatagory[i]);
 
-				GameObject btn_iden = mCatagoryBtn[i].transform.Find("sp_icon").gameObject;
-				btn_iden.GetComponent<UISprite>().spriteName = mIconName[0, num];
+				GameObject sp_icon = mCatagoryBtn[i].transform.Find("sp_icon").gameObject;
+				sp_icon.GetComponent<UISprite>().spriteName = mIconName[0, num];
 
 				GameObject Label_name = mCatagoryBtn[i].transform.Find("Label_name").gameObject;
 				Label_name.GetComponent<UILabel>().text = Localization.Get(mLabelName[num]);
 
-				btn_iden = mCatagoryChoice[i].transform.Find("sp_icon").gameObject;
-				btn_iden.GetComponent<UISprite>().spriteName = mIconName[1, num];
+				sp_icon = mCatagoryChoice[i].transform.Find("sp_icon").gameObject;
+				sp_icon.GetComponent<UISprite>().spriteName = mIconName[1, num];
 
 				Label_name = mCatagoryChoice[i].transform.Find("Label_name").gameObject;
 				Label_name.GetComponent<UILabel>().text = Localization.Get(mLabelName[num]);

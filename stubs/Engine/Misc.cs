@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types, Random, Screen, QualitySettings, inspector attributes and UnityAction.
+// Stand-in for Unity's value types, Random, QualitySettings, inspector attributes and UnityAction.
 using System;
 
 namespace UnityEngine
@@ -26,12 +26,6 @@ namespace UnityEngine
     {
         static readonly System.Random rng = new System.Random();
         public static int Range(int min, int max) => rng.Next(min, max);
-    }
-
-    public static class Screen
-    {
-        public static int width => 720;
-        public static int height => 1280;
     }
 
     public static class QualitySettings
