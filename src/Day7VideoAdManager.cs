@@ -16,7 +16,7 @@ public class Day7VideoAdManager : Singleton<Day7VideoAdManager>
 
     private bool rewardFlag;
 
-    private bool mRewardBasedIsLoaded = false;
+    private bool mRewardBasedHandlersAdded = false;
 
     private bool mVideoAdRewardFlag = false;
 
@@ -41,9 +41,9 @@ public class Day7VideoAdManager : Singleton<Day7VideoAdManager>
     {
         mRewardBasedVideo = RewardBasedVideoAd.Instance;
 
-        // Despite its name, this flag means the handlers are attached. RewardBasedVideoAd.Instance
-        // is shared, so attaching again would fire every handler twice.
-        if (mRewardBasedIsLoaded == false)
+        // RewardBasedVideoAd.Instance is shared, so attaching the handlers again would fire each
+        // of them twice.
+        if (mRewardBasedHandlersAdded == false)
         {
             // Called when an ad request has successfully loaded.
             this.mRewardBasedVideo.OnAdLoaded += this.OnRewardBasedVideoLoaded;
@@ -60,7 +60,7 @@ public class Day7VideoAdManager : Singleton<Day7VideoAdManager>
             // Called when the ad click caused the user to leave the application.
             this.mRewardBasedVideo.OnAdLeavingApplication += this.OnRewardBasedVideoLeftApplication;
 
-            mRewardBasedIsLoaded = true;
+            mRewardBasedHandlersAdded = true;
         }
 
         LoadRewardBasedVideo();

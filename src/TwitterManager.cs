@@ -7,7 +7,7 @@ public class TwitterManager : Singleton<TwitterManager>
 {
     public System.Action<bool> OnTwitterPostSuccess;
 
-    bool mIsTwitterAuntifivated = false;
+    bool mIsTwitterAuthenticated = false;
 
     /// <summary>
     /// 트위터 포스팅
@@ -27,7 +27,7 @@ public class TwitterManager : Singleton<TwitterManager>
 
         // The first post logs in and keeps the message and texture to send afterwards. An existing
         // session skips the login screen.
-        if(mIsTwitterAuntifivated == false)
+        if(mIsTwitterAuthenticated == false)
         {
             mIsPosting = true;
 
@@ -94,7 +94,7 @@ public class TwitterManager : Singleton<TwitterManager>
         // Cleared before re-entering TwitterPostSend, or its guard would drop the stored post.
         mIsPostingFlag = false;
 
-        mIsTwitterAuntifivated = true;
+        mIsTwitterAuthenticated = true;
 
         // Only set by a pending post, so a login without one just records the session.
         if(mIsPosting == true)

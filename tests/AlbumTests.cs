@@ -1,4 +1,4 @@
-// Album and share (jobs 10, 11).
+// Album and share.
 using System;
 using System.Buffers.Binary;
 using System.IO;

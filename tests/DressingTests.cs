@@ -1,4 +1,4 @@
-// Character choice, dressing, style reset, event story, settings and character talk (jobs 5-9, 12).
+// Character choice, dressing, style reset, event story, settings and character talk.
 using System.Linq;
 using Day7SDK;
 using UnityEngine;
