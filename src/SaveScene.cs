@@ -270,7 +270,7 @@ public class SaveScene : BCScene
         //캐릭터 설정
         string loadName = string.Format("Prefab/Character/Prefab{0}", mCharData.Key);
         GameObject prefabCharacter = Resources.Load(loadName) as GameObject;
-        GameObject character = Instantiate(prefabCharacter) as GameObject;
+        GameObject character = Instantiate(prefabCharacter);
         Transform rectTransform = character.GetComponent<Transform>();
         rectTransform.SetParent(obCharacter.transform);
         rectTransform.localPosition = new Vector3(0, 0, 0);
@@ -369,7 +369,7 @@ public class SaveScene : BCScene
         string loadName = string.Format("Prefab/Character/Prefab{0}", mCharData.Key);
         GameObject prefabCharacter = Resources.Load(loadName) as GameObject;
 
-        GameObject character = Instantiate(prefabCharacter) as GameObject;
+        GameObject character = Instantiate(prefabCharacter);
         Transform rectTransform = character.GetComponent<Transform>();
         rectTransform.SetParent(obScreenChar.transform);
         rectTransform.localPosition = new Vector3(0, 0, 0);

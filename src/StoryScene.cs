@@ -74,7 +74,7 @@ public class StoryScene : BCScene
         mCharacterMan.transform.localPosition = new Vector2(0, float.Parse(GetXmlData.Instance.mStoryData[0].ManPosition));
 
         GameObject prefabCharacter = Resources.Load(string.Format("Prefab/Character/Prefab{0}", name)) as GameObject;
-        mCharacterGirl = Instantiate(prefabCharacter) as GameObject;
+        mCharacterGirl = Instantiate(prefabCharacter);
         Transform rectTransform = mCharacterGirl.GetComponent<Transform>();
         rectTransform.SetParent(mCharacter.transform);
 
