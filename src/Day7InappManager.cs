@@ -174,8 +174,6 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 					continue;
 				}
 
-                JSONObject jsonFirst = json["Item"] != null && json["Item"].Count > 0 ? json["Item"][0] : null;
-
 				// A missing or empty msgcode reads as "0", which counts as a failed attempt and
 				// does not throw.
 				int msgCode = int.Parse(GetJsonField(json, "msgcode"));
@@ -187,6 +185,7 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 					continue;
 				}
 
+                JSONObject jsonFirst = json["Item"][0];
                 JSONObject itemJsonData = jsonFirst["productlist"];
 
 				// The list is cleared only after a successful reply, so failed attempts keep the
@@ -242,8 +241,6 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 					continue;
 				}
 
-				var jsonFirst = json["Item"] != null && json["Item"].Count > 0 ? json["Item"][0] : null;
-
 				int msgCode = int.Parse(GetJsonField(json, "msgcode"));
 
 				if(msgCode != (int)MSGCODE.successed)
@@ -253,6 +250,7 @@ public class Day7InappManager : Singleton<Day7InappManager> {
 					continue;
 				}
 
+				var jsonFirst = json["Item"][0];
 				var itemJsonData = jsonFirst["billLogList"];
 
 				// The callback runs only when the history holds at least one entry; an empty
